@@ -1153,6 +1153,7 @@ namespace Genel
             internal static string ALIBI_HATASI = "M ER";
             internal static string ALIBI_BASARILI = "M OK";
             internal static string ALIBI_SONU = "M OK          \r\n";
+            internal static string CRLF = "\r\n";
 
         }
         #endregion

@@ -354,7 +354,7 @@ namespace IndikatorCozumleyici
                     fark = true;
                     for (int u = 0; u < p2.Paketler.Count; u++)
                     {
-                        if (i + u > p1.PaketSayi)
+                        if (i + u >= p1.PaketSayi)
                         {
                             return false;
                         }
@@ -1550,7 +1550,8 @@ namespace IndikatorCozumleyici
                             decimal brutagirlik = (decimal)Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[6], (byte)fiscoz.ToString()[7], (byte)fiscoz.ToString()[8]);
                             // Scaled through text so the current culture's separator is used, e.g.
                             // 12345 with 3 places gives 12.345.
-                            brutagirlik = decimal.Parse(OlcumNoktaDuzelt(brutagirlik, ondalik));
+                            string brutmetin = OlcumNoktaDuzelt(brutagirlik, ondalik);
+                            brutagirlik = decimal.Parse(brutmetin);
 
                             int dara = Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[9], (byte)fiscoz.ToString()[10], (byte)fiscoz.ToString()[11]);
 
@@ -1560,9 +1561,9 @@ namespace IndikatorCozumleyici
                                 + "\r\nTarih         : " + tarih.ToString("00/00/00")
                                 + "\r\nPLU           : " + ((byte)fiscoz.ToString()[12]).ToString()
                                 + "\r\nBirim Fiyat   : " + (birimfiyat / 100).ToString("0.00")
-                                + "\r\nBrüt Ağırlık  : " + OlcumNoktaDuzelt(brutagirlik, ondalik) + " " + birim
+                                + "\r\nBrüt Ağırlık  : " + brutmetin + " " + birim
                                 + "\r\nDara          : " + OlcumNoktaDuzelt(dara, ondalik) + " " + birim
-                                + "\r\nToplam Tutar  : " + (birimfiyat / 100 * (brutagirlik - dara)).ToString("0000.00")
+                                + "\r\nToplam Tutar  : " + (birimfiyat / 100 * (brutagirlik - decimal.Parse(OlcumNoktaDuzelt(dara, ondalik)))).ToString("0000.00")
                                 + "\r\n";
                         }
                         return sonuc;
