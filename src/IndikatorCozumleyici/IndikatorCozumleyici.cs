@@ -623,6 +623,7 @@ namespace IndikatorCozumleyici
         {
             co = new ComObject(param);
             Protokol = new cProtokol(pdosya);
+            co.DataReceived += new ComObject.DataReceivedDelegate(Protokol.onSeriVeriGeldi);
         }
         public Cozumleyici(string SeriPortAdi, string ProtokolDosyasi)
         {

@@ -1409,11 +1409,12 @@ namespace IndikatorCozumleyici
                 }
 
                 // The event runs while tmpPaketgrup is locked; sender is the sent group and
-                // carries the matched group's name and save flag.
+                // carries the matched group's name and save flag and the indicator number.
                 if (onPaketGrupGeldi != null && tmppg.PaketSayi > 0)
                 {
                     tmppg.Ad = paketadi;
                     tmppg.KaydedilecekMi = this.kaydet;
+                    tmppg.IndikatorNo = tmpPaketgrup.IndikatorNo;
                     if (onPaketGrupGeldi != null)
                     {
                         Genel.TEMGenel.OlayCalistir(onPaketGrupGeldi, tmppg, new EventArgs());

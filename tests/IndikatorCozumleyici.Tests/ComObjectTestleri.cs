@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -34,13 +35,15 @@ namespace IndikatorCozumleyici.Tests
             using (SanalKablo kablo = new SanalKablo())
             using (ComObject co = new ComObject(kablo.Port, new ComPortParams()))
             {
-                co.SendData("K\r\n", 5, 5, "OK");
-                Assert.Equal((int)ComObject.HataKodlari.BZamanAsimi, co.HataKodu);
-
-                Task.Run(() => kablo.Yaz("YARIM", 100));
+                // The data timeout case comes first: a late tick of its start timer could only
+                // give the start timeout that the second case expects anyway.
+                Task.Run(() => kablo.Yaz("YARIM", 300));
                 co.SendData("K\r\n", 5, 30, "OK");
                 Assert.Equal((int)ComObject.HataKodlari.VZamanAsimi, co.HataKodu);
                 Assert.Equal("YARIM", co.sData);
+
+                co.SendData("K\r\n", 5, 5, "OK");
+                Assert.Equal((int)ComObject.HataKodlari.BZamanAsimi, co.HataKodu);
             }
         }
 
@@ -62,6 +65,8 @@ namespace IndikatorCozumleyici.Tests
 
                 Assert.Equal(0, co.HataKodu);
                 Assert.Equal("OK\r\nOK\r\n", co.sData);
+                // The event is raised on the port's thread just after the wait has ended.
+                Thread.Sleep(200);
                 Assert.Equal("OK\r\nOK\r\n", olaydaki);
             }
         }
