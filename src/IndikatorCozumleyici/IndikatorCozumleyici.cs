@@ -410,17 +410,20 @@ namespace IndikatorCozumleyici
         /// <summary>
         /// Timeouts are in tenths of a second: 30 gives an Interval of 3000 ms. With IlkCagirma
         /// true, the data timeout is muted until the first chunk arrives, and only the start
-        /// timeout can fire.
+        /// timeout can fire. A timeout of 0 means none: its Interval is left as it is, since
+        /// System.Timers.Timer refuses 0, and the tick handlers ignore that timer.
         /// </summary>
         private void ResetTimer(bool IlkCagirma)
         {
             btmr.Stop();
-            btmr.Interval = (bZamanAsim * 100);
+            if (bZamanAsim != 0)
+                btmr.Interval = (bZamanAsim * 100);
             btmr.Start();
             bZamanAsimiIptal = false;
 
             vtmr.Stop();
-            vtmr.Interval = (vZamanAsim * 100);
+            if (vZamanAsim != 0)
+                vtmr.Interval = (vZamanAsim * 100);
 
             vtmr.Start();
             vZamanAsimiIptal = IlkCagirma;

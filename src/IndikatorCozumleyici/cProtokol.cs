@@ -1332,7 +1332,7 @@ namespace IndikatorCozumleyici
                         if (tmpPaketgrup.PaketSayi > index)
                         {
                             // The first differing position is kept in farkNoktasi and ends the
-                            // search.
+                            // search, unless it is position 0: that group does not apply at all.
                             if (tmpPaketgrup[index].Ad != tmppg2.Paketler[index].Ad)
                             {
                                 farkNoktasi = index;
@@ -1358,7 +1358,7 @@ namespace IndikatorCozumleyici
                             //En uygun grup bulundu fakat daha paketler tamamlanmamış
                         }
                     }
-                    if (farkBulundu)
+                    if (farkBulundu && farkNoktasi > 0)
                     {
                         break;
                     }
@@ -1462,6 +1462,9 @@ namespace IndikatorCozumleyici
         public string AlibiDegerlendir(string buff)
         {
             string sonuc = "";
+            // The port decoded the indicator's bytes with IBM857; they are turned back and read
+            // one character per byte, so each character's value is the byte's value.
+            buff = Encoding.GetEncoding(Genel.TEMGenel.Encodings.iso_8859_1).GetString(Encoding.GetEncoding(Genel.TEMGenel.Encodings.IBM857).GetBytes(buff));
             // Any occurrence of the error marker aborts the whole report.
             if (buff.IndexOf(Genel.TEMGenel.SeriHaberlesme.ALIBI_HATASI) >= 0)
             {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Text;
 using Xunit;
 
 namespace IndikatorCozumleyici.Tests
@@ -7,27 +9,33 @@ namespace IndikatorCozumleyici.Tests
     public class AlibiTestleri
     {
         #region Yardımcılar
-        private static string Kayit(params int[] baytlar)
+        /// <summary>
+        /// Verilen baytlar, boşlukla 16 bayta tamamlanır.
+        /// </summary>
+        private static byte[] Kayit(params int[] baytlar)
         {
-            string sonuc = "";
-            foreach (int b in baytlar)
+            byte[] sonuc = Encoding.ASCII.GetBytes(new string(' ', 16));
+            for (int i = 0; i < baytlar.Length; i++)
             {
-                sonuc += (char)b;
+                sonuc[i] = (byte)baytlar[i];
             }
             return sonuc;
         }
 
         /// <summary>
-        /// "A" CR LF, üç başlık kaydı, "M OK" sonu ve her biri bir ayraçla biten iki fiş kaydı.
+        /// İndikatörün baytları: "A" CR LF, iki ölçüm başlığı, fiş 1'den başlayan 123456 ve fiş 3'ten
+        /// başlayan 131226 tarih kayıtları, son ve iki fiş; metin, portun çözdüğü gibi IBM857 ile.
         /// </summary>
         private static string Dokum(string son)
         {
-            string baslik = "AN1234".PadRight(16) + "XX012.345kg".PadRight(16)
-                + Kayit(0x02, 0x4A, 0x6D, 0, 0, 1).PadRight(16);
-            // Fiş 5: birim fiyat 1280, brüt 12345, dara 0, PLU 7; fiş 6: dara 345.
-            string fis1 = Kayit(0, 0, 5, 0, 5, 0, 0, 0x30, 0x39, 0, 0, 0, 7) + "xx";
-            string fis2 = Kayit(0, 0, 6, 0, 5, 0, 0, 0x30, 0x39, 0, 1, 0x59, 7) + "xx";
-            return "A\r\n" + baslik + son + fis1 + "|" + fis2 + "|";
+            List<byte> baytlar = new List<byte>(Encoding.ASCII.GetBytes("A\r\n" + "AN0042".PadRight(16) + "XX012.345kg".PadRight(16)));
+            baytlar.AddRange(Kayit(0x01, 0xE2, 0x40, 0, 0, 1));
+            baytlar.AddRange(Kayit(0x02, 0x00, 0x9A, 0, 0, 3));
+            baytlar.AddRange(Encoding.ASCII.GetBytes(son));
+            // Fiş 1: birim fiyat 1000, brüt 2000, dara 0; fiş 4: birim fiyat 2500, brüt 10000, dara 500.
+            baytlar.AddRange(Kayit(0, 0, 1, 0, 0x03, 0xE8, 0, 0x07, 0xD0, 0, 0, 0, 7));
+            baytlar.AddRange(Kayit(0, 0, 4, 0, 0x09, 0xC4, 0, 0x27, 0x10, 0, 0x01, 0xF4, 7));
+            return Encoding.GetEncoding("IBM857").GetString(baytlar.ToArray());
         }
         #endregion
 
@@ -39,15 +47,15 @@ namespace IndikatorCozumleyici.Tests
 
             Assert.StartsWith("\tKanıt Hafızası Raporu  ", rapor);
             string beklenen = "";
-            foreach (string[] fis in new[] { new[] { "5", "000" + a + "000", "0158" + a + "02" }, new[] { "6", "000" + a + "345", "0153" + a + "60" } })
+            foreach (string[] fis in new[] { new[] { "1", "12/34/56", "10", "002", "000", "0020" + a + "00" }, new[] { "4", "13/12/26", "25", "010", "500", "0237" + a + "50" } })
             {
                 beklenen += "\r\nFiş no        : " + fis[0]
-                    + "\r\nTarih         : 15/01/25"
+                    + "\r\nTarih         : " + fis[1]
                     + "\r\nPLU           : 7"
-                    + "\r\nBirim Fiyat   : 12" + a + "80"
-                    + "\r\nBrüt Ağırlık  : 012" + a + "345 kg"
-                    + "\r\nDara          : " + fis[1] + " kg"
-                    + "\r\nToplam Tutar  : " + fis[2]
+                    + "\r\nBirim Fiyat   : " + fis[2] + a + "00"
+                    + "\r\nBrüt Ağırlık  : " + fis[3] + a + "000 kg"
+                    + "\r\nDara          : 000" + a + fis[4] + " kg"
+                    + "\r\nToplam Tutar  : " + fis[5]
                     + "\r\n";
             }
             Assert.Equal(beklenen, rapor.Substring(rapor.IndexOf("\r\n", StringComparison.Ordinal)));

@@ -114,6 +114,11 @@ namespace IndikatorCozumleyici.Tests
                 kablo.Yaz("PL 12  1.500\r\n");
                 Bekle(olaylar, 1);
                 Assert.Equal(new[] { "Fis/7 Kimlik=07 Tarih=13.12.26 Saat=09:45 Plu=012 Agirlik=  1" + Ayrac + "500" }, olaylar);
+
+                // Başka paketle başlayan "Urunler" grubu, önce denenen "Fis" uymasa da bulunur.
+                kablo.Yaz("PL 13  2.000\r\n");
+                Bekle(olaylar, 2);
+                Assert.Equal("Urunler/7 Plu=013 Agirlik=  2" + Ayrac + "000", olaylar[1]);
             }
         }
 
@@ -134,7 +139,7 @@ namespace IndikatorCozumleyici.Tests
                     Thread.Sleep(300);
                     c.Protokol.AlibiOkumaIptal(c.co);
                 });
-                c.co.VeriBekle(100, 100);
+                c.co.VeriBekle(0, 0, "M OK");
                 Assert.Equal((int)ComObject.HataKodlari.KullaniciIptalEtti, c.co.HataKodu);
                 Assert.Equal(cProtokol.SeriMod.OtomatikDegerlendirme, c.Protokol.SMod);
             }

@@ -54,8 +54,10 @@ namespace IndikatorCozumleyici.Tests
 
         public void Dispose()
         {
+            // Kill sends SIGKILL, so socat cannot remove its links: the port link goes here.
             socat.Kill();
             socat.WaitForExit();
+            File.Delete(Port);
             Cihaz.Dispose();
             Directory.Delete(klasor, true);
         }
