@@ -1558,6 +1558,7 @@ namespace IndikatorCozumleyici
                             brutagirlik = decimal.Parse(brutmetin);
 
                             int dara = Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[9], (byte)fiscoz.ToString()[10], (byte)fiscoz.ToString()[11]);
+                            string darametin = OlcumNoktaDuzelt(dara, ondalik);
 
                             // Dates print as "12/34/56" from 123456; the unit price is in
                             // hundredths, so 1250 prints as 12.50.
@@ -1566,8 +1567,8 @@ namespace IndikatorCozumleyici
                                 + "\r\nPLU           : " + ((byte)fiscoz.ToString()[12]).ToString()
                                 + "\r\nBirim Fiyat   : " + (birimfiyat / 100).ToString("0.00")
                                 + "\r\nBrüt Ağırlık  : " + brutmetin + " " + birim
-                                + "\r\nDara          : " + OlcumNoktaDuzelt(dara, ondalik) + " " + birim
-                                + "\r\nToplam Tutar  : " + (birimfiyat / 100 * (brutagirlik - decimal.Parse(OlcumNoktaDuzelt(dara, ondalik)))).ToString("0000.00")
+                                + "\r\nDara          : " + darametin + " " + birim
+                                + "\r\nToplam Tutar  : " + (birimfiyat / 100 * (brutagirlik - decimal.Parse(darametin))).ToString("0000.00")
                                 + "\r\n";
                         }
                         return sonuc;
