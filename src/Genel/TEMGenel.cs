@@ -152,6 +152,11 @@ namespace Genel
                 }
                 return false;
             }
+            finally
+            {
+                // Releases only this object's handle; the started program goes on running.
+                process.Dispose();
+            }
         }
 
         /// <summary>
@@ -179,14 +184,12 @@ namespace Genel
                     ISynchronizeInvoke si = del.Target as ISynchronizeInvoke;
                     try
                     {
-                        // When a handler's target needs marshalling, the whole delegate d is
-                        // invoked on that target's thread and the loop ends. Handlers later in the
-                        // list then run inside that single call rather than one by one here.
+                        // When a handler's target needs marshalling, only that handler is
+                        // invoked on the target's thread, and the loop goes on with the next one.
                         // Invoke waits until the target thread has finished.
                         if (si != null && si.InvokeRequired)
                         {
-                            si.Invoke(d, new object[] { o, e });
-                            break;
+                            si.Invoke(del, new object[] { o, e });
                         }
                         else
                         {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows.Forms;
 using Xunit;
 
 namespace IndikatorCozumleyici.Tests
@@ -14,6 +16,37 @@ namespace IndikatorCozumleyici.Tests
                 grup.PaketEkle(ad);
             }
             return grup;
+        }
+
+        private sealed class Sayac : Control
+        {
+            internal int Sayi;
+
+            internal void Say(object sender, EventArgs e)
+            {
+                Sayi++;
+            }
+        }
+
+        [Fact]
+        public void OlayCalistir_BaskaIsParcacigindanHerIsleyiciBirKezCalisir()
+        {
+            using (Sayac sayac = new Sayac())
+            {
+                // The handle is made on this thread, so a call from another thread needs Invoke.
+                IntPtr tutamac = sayac.Handle;
+                int duz = 0;
+                EventHandler olay = (s, e) => duz++;
+                olay += sayac.Say;
+                Task calisan = Task.Run(() => Genel.TEMGenel.OlayCalistir(olay, this, EventArgs.Empty));
+                while (!calisan.IsCompleted)
+                {
+                    Application.DoEvents();
+                }
+
+                Assert.Equal(1, duz);
+                Assert.Equal(1, sayac.Sayi);
+            }
         }
 
         [Fact]
