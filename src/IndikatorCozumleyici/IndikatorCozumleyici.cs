@@ -430,12 +430,15 @@ namespace IndikatorCozumleyici
         }
         /// <summary>
         /// System.Timers.Timer raises this on a thread-pool thread and repeats it until the timer
-        /// is restarted.
+        /// is restarted, or stopped when a wait ends by a timeout or a cancel.
         /// </summary>
         private void vtimertick(object sender, EventArgs e)
         {
             if (vZamanAsim != 0 && !vZamanAsimiIptal)
             {
+                // The wait is over, so neither timer may tick again until the next one.
+                vtmr.Stop();
+                btmr.Stop();
                 if (j != null)
                     j(this, new EventArgs());
                 hataKodu = (int)HataKodlari.VZamanAsimi;
@@ -446,6 +449,8 @@ namespace IndikatorCozumleyici
         {
             if (bZamanAsim != 0 && !bZamanAsimiIptal)
             {
+                vtmr.Stop();
+                btmr.Stop();
                 hataKodu = (int)HataKodlari.BZamanAsimi;
                 ExitLoop = true;
                 // Hiç ilk veri gelmediği durumlarda bu olay çalıştırılıyor.
@@ -457,6 +462,8 @@ namespace IndikatorCozumleyici
         //proceslerden çıkmak için
         internal void BeklemeIptal()
         {
+            vtmr.Stop();
+            btmr.Stop();
             ExitLoop = true;
             hataKodu = (int)HataKodlari.KullaniciIptalEtti;
         }
@@ -506,6 +513,7 @@ namespace IndikatorCozumleyici
                 vZamanAsim = vZamanAsimi;
                 bZamanAsim = bZamanAsimi;
                 beklenenveri = BeklenenVeri;
+                BeklenenTekrarSayisi = 0;
                 sonBulunanYer = -1;
                 ResetObject();
                 sPort.Write(b, 0, b.Length);
@@ -530,6 +538,7 @@ namespace IndikatorCozumleyici
                 vZamanAsim = vZamanAsimi;
                 bZamanAsim = bZamanAsimi;
                 beklenenveri = BeklenenVeri;
+                BeklenenTekrarSayisi = 0;
                 sonBulunanYer = -1;
                 ResetObject();
                 sPort.Write(Data, 0, Data.Length);
@@ -633,6 +642,7 @@ namespace IndikatorCozumleyici
             // This local shadows the field, so only these settings reach the port.
             ComPortParams param = new ComPortParams();
             co = new ComObject(SeriPortAdi, param);
+            pdosya = ProtokolDosyasi;
             Protokol = new cProtokol(ProtokolDosyasi);
             co.DataReceived += new ComObject.DataReceivedDelegate(Protokol.onSeriVeriGeldi);
         }
@@ -641,6 +651,7 @@ namespace IndikatorCozumleyici
             ComPortParams param = new ComPortParams();
             param.Baudrate = Hiz;
             co = new ComObject(SeriPortAdi, param);
+            pdosya = ProtokolDosyasi;
             Protokol = new cProtokol(ProtokolDosyasi);
             co.DataReceived += new ComObject.DataReceivedDelegate(Protokol.onSeriVeriGeldi);
         }

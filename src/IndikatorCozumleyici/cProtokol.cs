@@ -223,7 +223,7 @@ namespace IndikatorCozumleyici
             }
 
             /// <summary>
-            /// Groups with more packets sort first.
+            /// Groups with more packets sort first; groups of the same size compare equal.
             /// </summary>
             public int CompareTo(object pg)
             {
@@ -231,8 +231,10 @@ namespace IndikatorCozumleyici
                 {
                     if (this.PaketSayi < ((PaketGrup)pg).PaketSayi)
                         return 1;
-                    else
+                    else if (this.PaketSayi > ((PaketGrup)pg).PaketSayi)
                         return -1;
+                    else
+                        return 0;
                 }
                 else
                 {
@@ -376,7 +378,7 @@ namespace IndikatorCozumleyici
 
             public static bool operator <(PaketGrup p1, PaketGrup p2)
             {
-                return (!(p1 > p2) || !(p1 == p2));
+                return (p2 > p1);
 
             }
 
@@ -613,6 +615,7 @@ namespace IndikatorCozumleyici
 
         private object paketThreadSync = new object();
         private object sbufferSync = new object();
+        private object tmpPaketgrupSync = new object();
 
         /// <summary>
         /// -1 means not set; these are recomputed on each PaketGonder call.
@@ -768,6 +771,8 @@ namespace IndikatorCozumleyici
             reader = new XmlTextReader(girisFormatDosyasi);
             // No external resources referenced by the file are resolved.
             reader.XmlResolver = null;
+            // Disposing the reader closes the file, also when reading it throws.
+            using (reader)
             while (reader.Read())
             {
                 switch (reader.NodeType)
@@ -937,8 +942,12 @@ namespace IndikatorCozumleyici
 
         internal void onSeriVeriGeldi(object sender, EventArgs e)
         {
-            // sender must be a ComObject; any other type throws here.
-            this.sbuffer.Append(((ComObject)sender).sData);
+            // sender must be a ComObject; any other type throws here. The buffer is shared with
+            // the scanning thread and SeriTampon, so it is touched only under sbufferSync.
+            lock (sbufferSync)
+            {
+                this.sbuffer.Append(((ComObject)sender).sData);
+            }
             if (Mod == SeriMod.OtomatikDegerlendirme)
             {
                 ((ComObject)sender).sData = "";
@@ -958,8 +967,11 @@ namespace IndikatorCozumleyici
             else if (Mod == SeriMod.ManualDegerlendirme)
             {
                 // In manual mode the buffer holds only the newest chunk until SeriTampon takes it.
-                this.sbuffer = new StringBuilder();
-                this.sbuffer.Append(((ComObject)sender).sData);
+                lock (sbufferSync)
+                {
+                    this.sbuffer = new StringBuilder();
+                    this.sbuffer.Append(((ComObject)sender).sData);
+                }
             }
         }
 
@@ -968,7 +980,7 @@ namespace IndikatorCozumleyici
             get
             {
                 string sonuc;
-                lock (paketThreadSync)
+                lock (sbufferSync)
                 {
                     // Reading the buffer also empties it, so a second read returns an empty
                     // string.
@@ -1011,13 +1023,13 @@ namespace IndikatorCozumleyici
 
             while (!exitThread)
             {
-
+                // The pause sets the scan pace. It is taken before sbufferSync, so that
+                // onSeriVeriGeldi can add to the buffer meanwhile.
+                Thread.Sleep(200);
 
                 lock (sbufferSync)
                 {
 
-                    // The pause happens while sbufferSync is held and sets the scan pace.
-                    Thread.Sleep(200);
                     if (Mod == SeriMod.OtomatikDegerlendirme)
                     {
                         if (string.IsNullOrEmpty(this.sbuffer.Length.ToString()))
@@ -1127,6 +1139,8 @@ namespace IndikatorCozumleyici
         /// <param name="p">Gelen seri string'i.</param>
         internal void PaketCoz(Paket p)
         {
+            // The group may be replaced or added to only while the timer's flush is kept out.
+            Monitor.Enter(tmpPaketgrupSync);
             try
             {
                 foreach (PaketDegisken d in p.Degiskenler)
@@ -1172,6 +1186,10 @@ namespace IndikatorCozumleyici
             catch(Exception)
             {
 
+            }
+            finally
+            {
+                Monitor.Exit(tmpPaketgrupSync);
             }
         }
 
@@ -1279,7 +1297,7 @@ namespace IndikatorCozumleyici
         private void PaketGonder(bool TamponTemizle)
         {
             PaketGrup tmppg = new PaketGrup();
-            lock (tmpPaketgrup)
+            lock (tmpPaketgrupSync)
             {
                 tmppg = new PaketGrup();
                 if (tmpPaketgrup.PaketSayi == 0)
@@ -1350,21 +1368,25 @@ namespace IndikatorCozumleyici
                         else
                         {
                             // The buffered packets are a prefix of this group and more are
-                            // expected, so nothing is sent yet.
+                            // expected: the search ends, and below either the timer is armed or,
+                            // on its flush, they are sent as they are.
                             paketadi = tmppg2.Ad;
                             this.kaydet = tmppg2.KaydedilecekMi;
                             kalan = tmppg2.PaketSayi - index;
-                            return;
+                            break;
                             //En uygun grup bulundu fakat daha paketler tamamlanmamış
                         }
                     }
-                    if (farkBulundu && farkNoktasi > 0)
+                    if ((farkBulundu && farkNoktasi > 0) || kalan > 0)
                     {
                         break;
                     }
                     if (index > 0)
                     {
+                        // This group matched whole. Groups are tried longest first, so it is the
+                        // one sent, and a shorter group with the same start does not rename it.
                         eslesenindeks = index - 1;
+                        break;
                     }
                 }
                 if (!TamponTemizle && kalan > 0)
@@ -1408,7 +1430,7 @@ namespace IndikatorCozumleyici
 
                 }
 
-                // The event runs while tmpPaketgrup is locked; sender is the sent group and
+                // The event runs while tmpPaketgrupSync is held; sender is the sent group and
                 // carries the matched group's name and save flag and the indicator number.
                 if (onPaketGrupGeldi != null && tmppg.PaketSayi > 0)
                 {

@@ -15,6 +15,8 @@ namespace IndikatorCozumleyici.Tests
             using (ComObject co = new ComObject(kablo.Port, new ComPortParams()))
             {
                 string ozel = Encoding.GetEncoding("IBM857").GetString(new byte[] { 237 });
+                // An earlier wait for two replies does not carry over: the send ends on the first.
+                co.VeriBekle(1, 1, "OK", 2);
                 Task<byte[]> komut = Task.Run(() =>
                 {
                     byte[] gelen = kablo.Oku(4);
@@ -30,7 +32,7 @@ namespace IndikatorCozumleyici.Tests
         }
 
         [Fact]
-        public void SendData_CevapYoksaVeyaYarimKalirsaZamanAsimi()
+        public void SendData_CevapYoksaVeyaYarimKalirsaZamanAsimi_IptalKoduKalir()
         {
             using (SanalKablo kablo = new SanalKablo())
             using (ComObject co = new ComObject(kablo.Port, new ComPortParams()))
@@ -44,6 +46,16 @@ namespace IndikatorCozumleyici.Tests
 
                 co.SendData("K\r\n", 5, 5, "OK");
                 Assert.Equal((int)ComObject.HataKodlari.BZamanAsimi, co.HataKodu);
+
+                // A cancelled wait's start timeout no longer fires afterwards.
+                Task.Run(() =>
+                {
+                    Thread.Sleep(200);
+                    co.BeklemeIptal();
+                });
+                co.VeriBekle(0, 5, "OK");
+                Thread.Sleep(600);
+                Assert.Equal((int)ComObject.HataKodlari.KullaniciIptalEtti, co.HataKodu);
             }
         }
 

@@ -101,24 +101,27 @@ namespace IndikatorCozumleyici.Tests
         }
 
         [Fact]
-        public void IkiPaketliGrup_IkisiGelinceBicimliDegerlerleGelir()
+        public void IkiPaketliGrup_IkisiGelinceTamYarimKalinceBeklemeSonundaGelir()
         {
             using (SanalKablo kablo = new SanalKablo())
             using (Cozumleyici c = new Cozumleyici(kablo.Port, Path.Combine(Klasor, "fis.xml")))
             {
                 List<string> olaylar = Dinle(c);
+                // Yarım kalan grup, paket beklemesi dolunca eldeki paketlerle gelir.
                 kablo.Yaz("HD071312260945\r\n");
                 Bekle(olaylar, 1);
-                Assert.Empty(olaylar);
+                Assert.Equal(new[] { "Fis/7 Kimlik=07 Tarih=13.12.26 Saat=09:45" }, olaylar);
 
-                kablo.Yaz("PL 12  1.500\r\n");
-                Bekle(olaylar, 1);
-                Assert.Equal(new[] { "Fis/7 Kimlik=07 Tarih=13.12.26 Saat=09:45 Plu=012 Agirlik=  1" + Ayrac + "500" }, olaylar);
+                // Aynı paketle başlayan kısa "Baslik" grubu, tam uyan "Fis"in adını almaz.
+                kablo.Yaz("HD071312260945\r\nPL 12  1.500\r\n");
+                Bekle(olaylar, 2);
+                Assert.Equal("Fis/7 Kimlik=07 Tarih=13.12.26 Saat=09:45 Plu=012 Agirlik=  1" + Ayrac + "500", olaylar[1]);
 
                 // Başka paketle başlayan "Urunler" grubu, önce denenen "Fis" uymasa da bulunur.
                 kablo.Yaz("PL 13  2.000\r\n");
-                Bekle(olaylar, 2);
-                Assert.Equal("Urunler/7 Plu=013 Agirlik=  2" + Ayrac + "000", olaylar[1]);
+                Bekle(olaylar, 3);
+                Assert.Equal(3, olaylar.Count);
+                Assert.Equal("Urunler/7 Plu=013 Agirlik=  2" + Ayrac + "000", olaylar[2]);
             }
         }
 

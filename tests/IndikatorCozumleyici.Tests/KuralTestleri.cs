@@ -87,6 +87,14 @@ namespace IndikatorCozumleyici.Tests
             Assert.Same(abc, liste[0]);
             Assert.Equal(0, abc.ElemaniMi(liste, out fark));
             Assert.Equal(-1, fark);
+
+            // Many groups of the same size sort without an inconsistent-comparer error.
+            List<cProtokol.PaketGrup> tekler = new List<cProtokol.PaketGrup>();
+            for (int i = 0; i < 20; i++)
+            {
+                tekler.Add(Grup("A"));
+            }
+            Assert.Equal(0, abc.ElemaniMi(tekler, out fark));
         }
     }
 }
