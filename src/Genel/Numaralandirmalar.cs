@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-using IndikatorCozumleyici;
-using System.Security.Cryptography;
-
 namespace Genel
 {
     internal enum Diller
