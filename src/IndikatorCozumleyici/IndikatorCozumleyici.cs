@@ -39,93 +39,93 @@ namespace IndikatorCozumleyici
         private bool vZamanAsimiIptal;
         private bool bZamanAsimiIptal;
 
-        private PoolDataReceivedDelegate g;
+        private PoolDataReceivedDelegate poolDataReceived;
         internal event PoolDataReceivedDelegate PoolDataReceived
         {
             add
             {
                 lock (this)
                 {
-                    g += value;
+                    poolDataReceived += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    g -= value;
+                    poolDataReceived -= value;
                 }
             }
         }
-        private SerialErrorDelegate h;
+        private SerialErrorDelegate serialError;
         internal event SerialErrorDelegate SerialErrorOccoured
         {
             add
             {
                 lock (this)
                 {
-                    h += value;
+                    serialError += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    h -= value;
+                    serialError -= value;
                 }
             }
         }
-        private PoolTimeOutDelegate j;
+        private PoolTimeOutDelegate poolTimeOut;
         internal event PoolTimeOutDelegate PoolTimeOut
         {
             add
             {
                 lock (this)
                 {
-                    j += value;
+                    poolTimeOut += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    j -= value;
+                    poolTimeOut -= value;
                 }
             }
         }
-        private DataReceivedDelegate k;
+        private DataReceivedDelegate dataReceived;
         public event DataReceivedDelegate DataReceived
         {
             add
             {
                 lock (this)
                 {
-                    k += value;
+                    dataReceived += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    k -= value;
+                    dataReceived -= value;
                 }
             }
         }
-        private PoolStartTimeOutDelegate l;
+        private PoolStartTimeOutDelegate startTimeOut;
         internal event PoolStartTimeOutDelegate StartTimeOut
         {
             add
             {
                 lock (this)
                 {
-                    l += value;
+                    startTimeOut += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    l -= value;
+                    startTimeOut -= value;
                 }
             }
         }
@@ -222,11 +222,11 @@ namespace IndikatorCozumleyici
                 {
                     // Clearing the subscriber lists first means no event reaches a caller while
                     // the port is shutting down.
-                    this.g = null;
-                    this.h = null;
-                    this.j = null;
-                    this.k = null;
-                    this.l = null;
+                    this.poolDataReceived = null;
+                    this.serialError = null;
+                    this.poolTimeOut = null;
+                    this.dataReceived = null;
+                    this.startTimeOut = null;
                     this.btimerEventHandler = null;
                     this.vtimerEventHandler = null;
                     this.vtmr.Dispose();
@@ -264,8 +264,8 @@ namespace IndikatorCozumleyici
                 sdata += sPort.ReadExisting();
                 if (!string.IsNullOrEmpty(beklenenveri))
                     ChkRaise_PoolDataReceivedEvent();
-                if (k != null && sdata != string.Empty)
-                    Genel.TEMGenel.OlayCalistir(k, this, new EventArgs());
+                if (dataReceived != null && sdata != string.Empty)
+                    Genel.TEMGenel.OlayCalistir(dataReceived, this, new EventArgs());
             }
             catch (System.Exception ex)
             {
@@ -300,8 +300,8 @@ namespace IndikatorCozumleyici
                         {
                             ExitLoop = true;
                             vZamanAsimiIptal = true;
-                            if (g != null)
-                                Genel.TEMGenel.OlayCalistir(g, this, new EventArgs());
+                            if (poolDataReceived != null)
+                                Genel.TEMGenel.OlayCalistir(poolDataReceived, this, new EventArgs());
                             break;
                         }
                     }
@@ -314,12 +314,12 @@ namespace IndikatorCozumleyici
         }
         private void onErrorReceived(object sender, EventArgs e)
         {
-            if (h != null)
+            if (serialError != null)
             {
                 // The SerialError value is stored as is. Its numbers match the first five
                 // HataKodlari members. It is stored only when someone subscribes.
                 hataKodu = (int)((SerialErrorReceivedEventArgs)e).EventType;
-                Genel.TEMGenel.OlayCalistir(h, this, new EventArgs());
+                Genel.TEMGenel.OlayCalistir(serialError, this, new EventArgs());
             }
         }
         #endregion
@@ -347,8 +347,7 @@ namespace IndikatorCozumleyici
         {
             get
             {
-                string sondurum = sdata;
-                return sondurum;
+                return sdata;
             }
             set
             {
@@ -439,8 +438,8 @@ namespace IndikatorCozumleyici
                 // The wait is over, so neither timer may tick again until the next one.
                 vtmr.Stop();
                 btmr.Stop();
-                if (j != null)
-                    j(this, new EventArgs());
+                if (poolTimeOut != null)
+                    poolTimeOut(this, new EventArgs());
                 hataKodu = (int)HataKodlari.VZamanAsimi;
                 ExitLoop = true;
             }
@@ -454,9 +453,9 @@ namespace IndikatorCozumleyici
                 hataKodu = (int)HataKodlari.BZamanAsimi;
                 ExitLoop = true;
                 // Hiç ilk veri gelmediği durumlarda bu olay çalıştırılıyor.
-                if (l != null)
+                if (startTimeOut != null)
                     if (!IlkVeriGeldi)
-                        l(this, new EventArgs());
+                        startTimeOut(this, new EventArgs());
             }
         }
         //proceslerden çıkmak için
