@@ -209,7 +209,7 @@ namespace Genel
         /// not split into decimal digits. Example: 0x01, 0x02, 0x03 give 65536 + 512 + 3 = 66051.
         /// The largest result, 16777215, fits in an int.
         /// </summary>
-        internal static int BCD3BaytTOInt32(byte bayt1, byte bayt2, byte bayt3)
+        internal static int UcBaytTOInt32(byte bayt1, byte bayt2, byte bayt3)
         {
             int retVal = (bayt1 * 65536) + (bayt2 * 256) + bayt3;
             return retVal;
@@ -520,7 +520,7 @@ namespace Genel
             /// </summary>
             /// <param name="data">Kodlanacak metin</param>
             /// <returns>byte[]</returns>
-            public static byte[] ISO8859Decode(string data)
+            public static byte[] ISO8859Encode(string data)
             {
                 // Turns text into ISO-8859-9 bytes, one byte per character, and characters missing
                 // from that code page become '?'. Any failure, including a null string, shows a
@@ -543,7 +543,7 @@ namespace Genel
             /// </summary>
             /// <param name="karakter">Kodlanacak char </param>
             /// <returns>byte</returns>
-            public static byte ISO8859Decode(char karakter)
+            public static byte ISO8859Encode(char karakter)
             {
                 try
                 {
@@ -568,7 +568,7 @@ namespace Genel
             /// </summary>
             /// <param name="data">Verinin tamamı</param>
             /// <returns>string</returns>
-            public static string ISO8859Encode(byte[] data)
+            public static string ISO8859Decode(byte[] data)
             {
                 // Calls to this method are serialized through lock_object. The two byte-producing
                 // methods above do not take the lock.

@@ -1311,9 +1311,9 @@ namespace IndikatorCozumleyici
                 // reported, until one does or the group is empty.
                 while (true)
                 {
-                    foreach (PaketGrup tmppaket in PaketGruplari)
+                    foreach (PaketGrup grup in PaketGruplari)
                     {//PaketGruplarına tmppgrup'te tutulan ilk pakette başlanıyor, ilk paketle eşleşen paket yoksa alakasız bir paket geldiğinden kuyruktan siliyor.
-                        if (tmpPaketgrup[0].Ad == tmppaket.Paketler[0].Ad)
+                        if (tmpPaketgrup[0].Ad == grup.Paketler[0].Ad)
                         {
                             baslangicBulundu = true;
                             break;
@@ -1556,30 +1556,30 @@ namespace IndikatorCozumleyici
                         foreach (object fiscoz in icerik)
                         {
 
-                            int fisno = Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[0], (byte)fiscoz.ToString()[1], (byte)fiscoz.ToString()[2]);
+                            int fisno = Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[0], (byte)fiscoz.ToString()[1], (byte)fiscoz.ToString()[2]);
                             int tarih = 0;
                             // Date records are searched from the last backwards; the first whose
                             // starting receipt number is not above this receipt gives the date,
                             // otherwise 0 is printed.
                             for (int i2 = baslik.Count - 1; i2 >= 2; i2--)
                             {
-                                int fistmp = Genel.TEMGenel.BCD3BaytTOInt32((byte)baslik[i2].ToString()[3], (byte)baslik[i2].ToString()[4], (byte)baslik[i2].ToString()[5]);
+                                int fistmp = Genel.TEMGenel.UcBaytTOInt32((byte)baslik[i2].ToString()[3], (byte)baslik[i2].ToString()[4], (byte)baslik[i2].ToString()[5]);
                                 if (fistmp <= fisno)
                                 {
-                                    tarih = Genel.TEMGenel.BCD3BaytTOInt32((byte)baslik[i2].ToString()[0], (byte)baslik[i2].ToString()[1], (byte)baslik[i2].ToString()[2]);
+                                    tarih = Genel.TEMGenel.UcBaytTOInt32((byte)baslik[i2].ToString()[0], (byte)baslik[i2].ToString()[1], (byte)baslik[i2].ToString()[2]);
                                     break;
 
                                 }
                             }
 
-                            decimal birimfiyat = (decimal)Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[3], (byte)fiscoz.ToString()[4], (byte)fiscoz.ToString()[5]);
-                            decimal brutagirlik = (decimal)Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[6], (byte)fiscoz.ToString()[7], (byte)fiscoz.ToString()[8]);
+                            decimal birimfiyat = (decimal)Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[3], (byte)fiscoz.ToString()[4], (byte)fiscoz.ToString()[5]);
+                            decimal brutagirlik = (decimal)Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[6], (byte)fiscoz.ToString()[7], (byte)fiscoz.ToString()[8]);
                             // Scaled through text so the current culture's separator is used, e.g.
                             // 12345 with 3 places gives 12.345.
                             string brutmetin = OlcumNoktaDuzelt(brutagirlik, ondalik);
                             brutagirlik = decimal.Parse(brutmetin);
 
-                            int dara = Genel.TEMGenel.BCD3BaytTOInt32((byte)fiscoz.ToString()[9], (byte)fiscoz.ToString()[10], (byte)fiscoz.ToString()[11]);
+                            int dara = Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[9], (byte)fiscoz.ToString()[10], (byte)fiscoz.ToString()[11]);
                             string darametin = OlcumNoktaDuzelt(dara, ondalik);
 
                             // Dates print as "12/34/56" from 123456; the unit price is in
