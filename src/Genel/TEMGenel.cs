@@ -225,7 +225,7 @@ namespace Genel
             int hesap = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                hesap += (int)data[i];
+                hesap += data[i];
             }
             if (hesap == checksum)
             {
@@ -245,7 +245,7 @@ namespace Genel
             int hesap = 0;
             for (int i = 0; i < veri.Length; i++)
             {
-                hesap += (int)veri[i];
+                hesap += veri[i];
             }
             return (byte)(256 - (byte)hesap);
         }
@@ -527,8 +527,7 @@ namespace Genel
                 // dialog and returns null, so callers must check for null.
                 try
                 {
-                    byte[] encoded = new byte[data.Length];
-                    encoded = ASCIIEncoding.GetEncoding(iso_8859_9).GetBytes(data);
+                    byte[] encoded = ASCIIEncoding.GetEncoding(iso_8859_9).GetBytes(data);
                     return encoded;
                 }
                 catch (Exception ex)
@@ -549,14 +548,13 @@ namespace Genel
                 {
                     // Returns the first byte of the encoded character. A failure returns 0, which
                     // cannot be told apart from encoding the NUL character.
-                    byte[] encoded = new byte[1]; //bir karakter
-                    encoded = ASCIIEncoding.GetEncoding(iso_8859_9).GetBytes(karakter.ToString());
+                    byte[] encoded = ASCIIEncoding.GetEncoding(iso_8859_9).GetBytes(karakter.ToString());
                     return encoded[0];
                 }
                 catch (Exception ex)
                 {
                     TEMGenel.ShowErrorMessage(ex.Message, "HATA", "ISO8859Encode");
-                    return (byte)0;
+                    return 0;
                 }
 
             }
@@ -1105,7 +1103,7 @@ namespace Genel
                     }
                     else
                     {
-                        _SatirNo = (byte)value;
+                        _SatirNo = value;
                     }
                 }
             }

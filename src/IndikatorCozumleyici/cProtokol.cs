@@ -132,9 +132,8 @@ namespace IndikatorCozumleyici
                     case DegiskenVeritur.D_tur.Vint:
                     case DegiskenVeritur.D_tur.Vdate:
 
-                        int tmpsayi = 0;
-                        int.TryParse(deger_metin, out tmpsayi);
-                        int sayi = tmpsayi;
+                        int sayi = 0;
+                        int.TryParse(deger_metin, out sayi);
                         // Two characters, high byte first: "258" gives '\x01' '\x02'; the byte
                         // casts truncate anything above 65535.
                         deger_byte1 = (byte)(sayi / 256);
@@ -487,9 +486,6 @@ namespace IndikatorCozumleyici
             internal void Sirala()
             {
                 Degiskenler.Sort(CompareTo);
-
-                return;
-
             }
 
             /// <summary>
@@ -651,14 +647,14 @@ namespace IndikatorCozumleyici
         /// </summary>
         private int Son_ID = 0;
 
-        private SeriMod Mod = 0;
+        private SeriMod Mod = SeriMod.OtomatikDegerlendirme;
 
         private Thread tPaketBul;
         private ThreadStart th;
 
 
         private bool Checksum_kontrol = false;
-        private CheckSumTip Checksum_tip = new CheckSumTip();
+        private CheckSumTip Checksum_tip = CheckSumTip.Yeni;
 
         private bool id_kontrol = false;
 
@@ -811,7 +807,7 @@ namespace IndikatorCozumleyici
                                         }
                                         if (!dTmp.Gecerlimi())
                                         {
-                                            HataYaz(((DegiskenTip.D_tip)dTmp.Tip).ToString() + " XML değişken tanımda hata var.");
+                                            HataYaz(dTmp.Tip.ToString() + " XML değişken tanımda hata var.");
                                         }
                                     }
                                     else
@@ -1296,7 +1292,7 @@ namespace IndikatorCozumleyici
         /// <param name="TamponTemizle">Tamamlanmamış paketlerin de gönderilip tamponun temizlenmesi.</param>
         private void PaketGonder(bool TamponTemizle)
         {
-            PaketGrup tmppg = new PaketGrup();
+            PaketGrup tmppg;
             lock (tmpPaketgrupSync)
             {
                 tmppg = new PaketGrup();
@@ -1305,7 +1301,7 @@ namespace IndikatorCozumleyici
                     return;
                 }
                 // The timer is stopped while the buffered packets are examined.
-                PaketTimer.Change(-1, 0);
+                PaketTimer.Change(Timeout.Infinite, 0);
                 bool baslangicBulundu = false;
                 // Leading packets that do not begin any group are dropped one at a time and
                 // reported, until one does or the group is empty.
@@ -1392,7 +1388,7 @@ namespace IndikatorCozumleyici
                 if (!TamponTemizle && kalan > 0)
                 {
                     //Paket göndermek için geçen süreyi belirliyorum.
-                    PaketTimer.Change(PAKET_TIMEOUT, -1);
+                    PaketTimer.Change(PAKET_TIMEOUT, Timeout.Infinite);
                     return;
                 }
                 // No group matched the start fully: packets before the difference point are
@@ -1455,7 +1451,7 @@ namespace IndikatorCozumleyici
         {
             // Runs on a thread pool thread; disables the timer and flushes with TamponTemizle
             // true, so unfinished packets are sent as well.
-            PaketTimer.Change(-1, 0);
+            PaketTimer.Change(Timeout.Infinite, 0);
             PaketBekle = false;
             PaketGonder(true);
         }
@@ -1572,8 +1568,8 @@ namespace IndikatorCozumleyici
                                 }
                             }
 
-                            decimal birimfiyat = (decimal)Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[3], (byte)fiscoz.ToString()[4], (byte)fiscoz.ToString()[5]);
-                            decimal brutagirlik = (decimal)Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[6], (byte)fiscoz.ToString()[7], (byte)fiscoz.ToString()[8]);
+                            decimal birimfiyat = Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[3], (byte)fiscoz.ToString()[4], (byte)fiscoz.ToString()[5]);
+                            decimal brutagirlik = Genel.TEMGenel.UcBaytTOInt32((byte)fiscoz.ToString()[6], (byte)fiscoz.ToString()[7], (byte)fiscoz.ToString()[8]);
                             // Scaled through text so the current culture's separator is used, e.g.
                             // 12345 with 3 places gives 12.345.
                             string brutmetin = OlcumNoktaDuzelt(brutagirlik, ondalik);
@@ -1616,7 +1612,7 @@ namespace IndikatorCozumleyici
             // "001.234"; a position past the end throws.
             string sonuc = Sayi.ToString("000000");
             sonuc = sonuc.Insert(OndalikHane, OndalikAyraci.ToString());
-            return sonuc.ToString();
+            return sonuc;
         }
 
         
