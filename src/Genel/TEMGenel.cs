@@ -12,7 +12,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.IO;
 using System.Text;
-using System.Security.Cryptography;
 
 namespace Genel
 {

@@ -2,10 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
-using System.Security;
-using System.Security.Cryptography;
-using System.Xml.XPath;
-using System.Xml.Xsl;
 using System.Timers;
 
 namespace IndikatorCozumleyici

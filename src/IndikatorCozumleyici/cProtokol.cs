@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Xml;
-using System.Xml.Serialization;
-using System.Windows.Forms;
 using System.Globalization;
 
 

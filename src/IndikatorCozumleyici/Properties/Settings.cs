@@ -1,9 +1,3 @@
-using System.IO.Ports;
-using System.Security.Cryptography;
-using System.Windows.Forms;
-using Genel;
-
-
 namespace IndikatorCozumleyici.Properties {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
